@@ -21,14 +21,16 @@ public class Test : MonoBehaviour
 
     public void TakeHiResShot()
     {
+        takeHiResShot = true;
     }
 
 
     void Update()
     {
 
-        if (Input.GetKeyDown("k"))
+        if (Input.GetKeyDown("k") || takeHiResShot)
         {
+            takeHiResShot = false;
             // The name takes 0 and 1 as its size numbers; the image is written at four times
             // screen resolution.
             Application.CaptureScreenshot(ScreenShotName(0,1), 4);
