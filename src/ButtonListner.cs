@@ -261,7 +261,8 @@ public class ButtonListner : MonoBehaviour {
 
         Button.colors = bOldcolor;
         Button = levelButtons[num];
-        Button.transform.position = Button.transform.position;
+        Button.colors = bcolor;
+        levelTitle.text = "Level " + (currentLevel + 1);
     }
 
     public void LoadNextLevel()
