@@ -260,7 +260,7 @@ public static class Scene
     // The engine's physics is not rebuilt: the player says what hits what.
     public static void Hit(string a, string b, float speed)
     {
-        GameObject ga = GameObject.Find(a), gb = GameObject.Find(b);
+        GameObject ga = GameObject.Find(a), gb = UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == b && t.gameObject != ga).gameObject;
         ga.SendMessage("OnCollisionEnter", new Collision { gameObject = gb, relativeVelocity = new Vector3(0, speed, 0) }, SendMessageOptions.DontRequireReceiver);
         gb.SendMessage("OnCollisionEnter", new Collision { gameObject = ga, relativeVelocity = new Vector3(0, -speed, 0) }, SendMessageOptions.DontRequireReceiver);
     }
