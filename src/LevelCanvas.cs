@@ -397,7 +397,7 @@ public class LevelCanvas : MonoBehaviour {
         // 3.
         int count = 1;
 
-        objectivetext.text = "lEVEL CLEARED";
+        objectivetext.text = "LEVEL CLEARED";
         hideNextB.image.sprite = nextlvlprite;
         hideNextB.GetComponentInChildren<Text>().text = "Next";
 

@@ -146,7 +146,7 @@ public class JobTests : IDisposable
         Host.Frame();
         Assert.Equal(new[] { "0", "Win Count Down", "3" }, new[] { Text("GreenBarrels"), Text("CountDownTitle"), Text("CountDown") });
         Host.Run(7);
-        Assert.Equal(new[] { "lEVEL CLEARED", "Next", "greenLed", "greenLed", "grayLed" },
+        Assert.Equal(new[] { "LEVEL CLEARED", "Next", "greenLed", "greenLed", "grayLed" },
             new[] { Text("Objectives"), Game.retryBText.text, Sprite("Star1"), Sprite("Star2"), Sprite("Star3") });
         Assert.True(Game.levelButtons[1].interactable);
         Launch();
@@ -176,7 +176,7 @@ public class JobTests : IDisposable
         Scene.Enter("Green1", "Bottom");
         Scene.Tap(640, 360);
         Host.Run(9);
-        Assert.Equal("lEVEL CLEARED", Text("Objectives"));
+        Assert.Equal("LEVEL CLEARED", Text("Objectives"));
     }
 
     [Fact]
