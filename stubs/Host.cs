@@ -73,8 +73,7 @@ namespace UnityEngine
             frame++;
             Time.unscaledDeltaTime = dt;
             Time.unscaledTime += dt;
-            Time.deltaTime = dt * Time.timeScale;
-            Time.time += Time.deltaTime;
+            Time.time += dt * Time.timeScale;
             Each("Start");
             Each("FixedUpdate");
             Each("Update");
