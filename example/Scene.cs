@@ -46,7 +46,8 @@ public static class Scene
 
     static Sprite Art(string name) => new Sprite { name = name };
     static AudioClip Sound(string name) => new AudioClip { name = name };
-    static Image[] Images(string name, Component parent) => new[] { 1, 2, 3 }.Select(i => Ui<Image>(name + i, parent)).ToArray();
+    static Image[] Images(string name, Component parent) =>
+        new[] { 1, 2, 3 }.Select(i => { Image image = Ui<Image>(name + i, parent); image.sprite = Art(name.ToLower()); return image; }).ToArray();
 
     static void Objects()
     {
