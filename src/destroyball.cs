@@ -5,7 +5,7 @@ using UnityEngine;
 public class destroyball : MonoBehaviour {
 
     /// <summary>
-    /// Called by name, as through Invoke or SendMessage, since nothing here calls it.
+    /// Invoked by name by ThrowBall, some seconds after the ball is thrown.
     /// </summary>
     void DestroyYourSelf()
     {
