@@ -61,7 +61,8 @@ public static class Scene
         RotateMaunCamera sway = cam.GetComponent<RotateMaunCamera>();
         sway.speed = 10;
         sway.axis = Vector3.up;
-        sway.maxleft = 20;
+        sway.maxleft = 30;
+        sway.maxright = 10;
         ButtonListner bl = cam.GetComponent<ButtonListner>();
         bl.lastLevelNum = 65;
         bl.lastFreeLevelNum = 29;

@@ -13,9 +13,9 @@ public class RotateMaunCamera : MonoBehaviour {
 	void Start () {
 
         cam = GameObject.FindWithTag("MainCamera").GetComponent<Camera>();
-        // This reduces to maxleft, since the maxright terms cancel. The division is integer:
-        // maxleft 10 and maxright 4 give 10.
-        range = ((maxleft - maxright) - ((-maxright - maxleft)))/2;
+        // The sway starts at half the span, where it turns. The division is integer:
+        // maxleft 10 and maxright 5 give 2.
+        range = (maxleft - maxright)/2;
 	}
 	
 	void FixedUpdate () {
