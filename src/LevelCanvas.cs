@@ -456,6 +456,8 @@ public class LevelCanvas : MonoBehaviour {
         if (!ButtonListner.gamecontrol.pro && interstitial.IsLoaded() && adrate > 2)
         {
             interstitial.Show();
+            AdRequest request = new AdRequest.Builder ().Build ();
+            interstitial.LoadAd (request);
             adrate = 0;
         }
 		// Level 66 is treated as the last level and ends on the game-over prefab.

@@ -1,5 +1,5 @@
 // Stand-in for the ad service's plug-in (GoogleMobileAds.Api), which can't be had here: ads are not rebuilt.
-// A request loads an ad at once; showing and hiding are reported.
+// A request loads an ad at once, and a shown interstitial is used up; showing and hiding are reported.
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -33,6 +33,10 @@ namespace GoogleMobileAds.Api
         public InterstitialAd(string adUnitId) { }
         public void LoadAd(AdRequest request) => loaded = true;
         public bool IsLoaded() => loaded;
-        public void Show() => Host.Report("ad: interstitial shown");
+        public void Show()
+        {
+            loaded = false;
+            Host.Report("ad: interstitial shown");
+        }
     }
 }

@@ -338,6 +338,16 @@ public class JobTests : IDisposable
         Click("Retry");
         Host.Frame();
         Assert.Equal(1, Said("interstitial"));
+        Click("Retry");
+        Click("Retry");
+        Click("HideShowB");
+        Scene.Enter("Green1", "Bottom");
+        Host.Run(8);
+        Assert.Equal(2, Said("interstitial"));
+        Click("HideShowB");
+        Click("Retry");
+        Click("Retry");
+        Assert.Equal(3, Said("interstitial"));
         SoomlaStore.CompletePurchase(soomlamy.PRO_ITEM_ID);
         int ads = Said("ad: ");
         for (int i = 0; i < 4; i++)
