@@ -29,8 +29,9 @@ public class OpenButton : MonoBehaviour {
     {
         if (collision.gameObject.tag == "Ball")
         {
-            // A new coroutine starts on every ball hit, so overlapping hits restart the open
-            // timing.
+            // Every ball hit stops the running coroutine and starts a new one, so overlapping hits
+            // restart the open timing.
+            StopCoroutine("OpenCloseDoors");
             StartCoroutine("OpenCloseDoors");
         }
     }
