@@ -528,11 +528,12 @@ public class ButtonListner : MonoBehaviour {
         for (int j = levelpanelnum+1; j < levelsmenus.Length; j++)
             levelsmenus[j].anchoredPosition = new Vector2(850, 47);
 
+        nextPannelB.interactable = previousPannelB.interactable = true;
         if (levelpanelnum == 0)
         {
             previousPannelB.interactable = false;
         }
-        if (levelpanelnum == 10)
+        if (levelpanelnum == levelsmenus.Length - 1)
         {
             nextPannelB.interactable = false;
         }
