@@ -33,6 +33,7 @@ public class LevelCanvas : MonoBehaviour {
     private BannerView bannerView;//banner add
     private InterstitialAd interstitial;//full screen add
     RectTransform s;//current level canvas position
+    Coroutine slide;//the running MoveObject, stopped before the next one starts
 
     Vector3 camerapos;//orignal camera position can be changed
     Quaternion camerarot;//orignal camera rotation with quaternions can be changed
@@ -123,9 +124,8 @@ public class LevelCanvas : MonoBehaviour {
         show = Show;
         if (!Show)
         {
-			// The string overload only stops coroutines started by name, and MoveObject is started
-			// by reference, so an earlier slide can keep running against this one.
-			StopCoroutine("MoveObject"); 
+			// MoveObject is started by reference, so it is stopped by its handle, not by name.
+			if (slide != null) StopCoroutine(slide); 
             
             bottombar.gameObject.SetActive(false);
             ingamebottombar.gameObject.SetActive(true);
@@ -134,12 +134,12 @@ public class LevelCanvas : MonoBehaviour {
             {
                 bannerView.Show();
             }         
-			StartCoroutine (MoveObject (levelcpos, 1)); 
+			slide = StartCoroutine (MoveObject (levelcpos, 1)); 
             
         }
         else
         {
-			StopCoroutine("MoveObject"); 
+			if (slide != null) StopCoroutine(slide); 
             // Standby rotation runs only while the panel is shown; SetObj turns it off again.
             maincamera.GetComponent<Camrotatestandby>().enabled = true;
 
@@ -152,7 +152,7 @@ public class LevelCanvas : MonoBehaviour {
             }
             
 
-			StartCoroutine (MoveObject (Vector2.zero, 1)); 
+			slide = StartCoroutine (MoveObject (Vector2.zero, 1)); 
             
         }
 
@@ -236,8 +236,7 @@ public class LevelCanvas : MonoBehaviour {
         Reset();
         objectivetext.text = "MAIN OBJECTIVES";
 
-        // Random.value can return 1, and then this index equals sbs.Length.
-        maincamera.GetComponent<Skybox>().material = sbs[(int)(Random.value * sbs.Length)];
+        maincamera.GetComponent<Skybox>().material = sbs[Random.Range(0, sbs.Length)];
 
         Text hideShowtxt = HideShowB.transform.GetChild(0).GetComponent("Text") as Text;
         hideShowtxt.text = "Start";

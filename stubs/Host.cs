@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        internal class Pending
+        internal class Pending : Coroutine
         {
             public MonoBehaviour owner;
             public string name;
@@ -164,12 +164,13 @@ namespace UnityEngine
             return copies;
         }
 
-        internal static void Start(MonoBehaviour owner, string name, IEnumerator routine)
+        internal static Pending Start(MonoBehaviour owner, string name, IEnumerator routine)
         {
-            if (routine == null) return;
+            if (routine == null) return null;
             var r = new Pending { owner = owner, name = name, routine = routine };
             routines.Add(r);
             Advance(r);
+            return r;
         }
 
         // Resumes what waits for this point of the frame; a routine runs once a frame at most, but
