@@ -49,7 +49,7 @@ public class ButtonListner : MonoBehaviour {
 
     public Image star;
     public Button[] levelButtons;
-    private Button Button;
+    private Button currentLevelButton;
     public Button nextPannelB;
     public Button previousPannelB;
 
@@ -112,7 +112,7 @@ public class ButtonListner : MonoBehaviour {
             levelButtons[i].interactable = true;   
         }
         levelButtons[currentLevel].colors = bcolor;
-        Button = levelButtons[currentLevel];
+        currentLevelButton = levelButtons[currentLevel];
 
         levelTitle.text = "Level " + (currentLevel + 1);
         previewedlevel = (GameObject)Instantiate(levels[(gamedata.lastlevel)]);
@@ -215,10 +215,10 @@ public class ButtonListner : MonoBehaviour {
 
         intentObject.Call<AndroidJavaObject>("setType", "text/plain");
 
-        AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 
-        AndroidJavaObject jChooser = unity.GetStatic<AndroidJavaObject>("currentActivity");
-        jChooser.Call("startActivity", intentObject);
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        currentActivity.Call("startActivity", intentObject);
     }
     public void Music()
     {
@@ -259,9 +259,9 @@ public class ButtonListner : MonoBehaviour {
         currentLevel = num;
         afterMsglevel = num;
 
-        Button.colors = bOldcolor;
-        Button = levelButtons[num];
-        Button.colors = bcolor;
+        currentLevelButton.colors = bOldcolor;
+        currentLevelButton = levelButtons[num];
+        currentLevelButton.colors = bcolor;
         levelTitle.text = "Level " + (currentLevel + 1);
     }
 
@@ -277,9 +277,9 @@ public class ButtonListner : MonoBehaviour {
                 gamedata.lastlevel = currentLevel;
             }
             levelButtons[currentLevel].interactable = true;
-            Button.colors = bOldcolor;
+            currentLevelButton.colors = bOldcolor;
             levelButtons[currentLevel].colors = bcolor;
-            Button = levelButtons[currentLevel];
+            currentLevelButton = levelButtons[currentLevel];
             levelTitle.text = "Level " + (currentLevel + 1);
         }
         else
@@ -310,9 +310,9 @@ public class ButtonListner : MonoBehaviour {
         Destroy(previewedlevel);
         previewedlevel = (GameObject)Instantiate(levels[currentLevel]);
         levelTitle.text = "Level " + (currentLevel + 1);
-        Button.colors = bOldcolor;
+        currentLevelButton.colors = bOldcolor;
         levelButtons[currentLevel].colors = bcolor;
-        Button = levelButtons[currentLevel];
+        currentLevelButton = levelButtons[currentLevel];
     }
 
     public void ScrollLevel(bool left)
@@ -409,12 +409,12 @@ public class ButtonListner : MonoBehaviour {
         {
             FileStream file = File.Create(Application.persistentDataPath + "/gamedata.dat");
             GameData data = new GameData();
-            int[] temp = new int[200];
-            for (int i = 0; i < temp.Length - 1; i++)
+            int[] highScores = new int[200];
+            for (int i = 0; i < highScores.Length - 1; i++)
             {
-                temp[i] = 0;
+                highScores[i] = 0;
             }
-            data.levelsHighScore = temp;
+            data.levelsHighScore = highScores;
             data.lastlevel = 0;
             data.highQuality = false;
             data.music = true;
@@ -430,7 +430,7 @@ public class ButtonListner : MonoBehaviour {
     //Message box stuff
     public void msgbox(int msg_index)
     {
-        MSG_I = msg_index;
+        msgIndex = msg_index;
         switch (msg_index)
         {
             case 1: // go pro
@@ -476,16 +476,16 @@ public class ButtonListner : MonoBehaviour {
 
     public void msgboxreturned(bool yes)
     {
-       if(yes && MSG_I == 4)
+       if(yes && msgIndex == 4)
         {
             RateB();
         }
-        if (yes && MSG_I == 3) // go pro
+        if (yes && msgIndex == 3) // go pro
         {
             
             levelMenu.GetComponent<LevelCanvas>().Gopro();
         }
-        if (yes && MSG_I == 1) // better buy pro
+        if (yes && msgIndex == 1) // better buy pro
         {
             msgbox(3);
         }
@@ -493,7 +493,7 @@ public class ButtonListner : MonoBehaviour {
         {
             msgcanvas.enabled = false;
         }
-        if((yes && MSG_I == 2))
+        if((yes && msgIndex == 2))
         {
             StartCoroutine("Exit");
         }
@@ -504,7 +504,7 @@ public class ButtonListner : MonoBehaviour {
         yield return new WaitForEndOfFrame();
         System.Diagnostics.Process.GetCurrentProcess().Kill();
     }
-    private int MSG_I;
+    private int msgIndex;
 
     public void ShowHidePannels(int num)
     {
