@@ -12,9 +12,8 @@ public class BareelDestroyBottom : MonoBehaviour {
 
     void Start()
     {
-        int[] temp = { maxRedBarrelObj, GreenBarrelTotal, ballTotal, redBarrelmaxExtra, ballMaxExtra, levelnum };
         inGameMenu = GameObject.FindGameObjectWithTag("LevelMenu");
-        inGameMenu.SendMessage("SetObj", temp, SendMessageOptions.DontRequireReceiver);
+        inGameMenu.SendMessage("SetObj", new int[] { maxRedBarrelObj, GreenBarrelTotal, ballTotal, redBarrelmaxExtra, ballMaxExtra, levelnum }, SendMessageOptions.DontRequireReceiver);
     }
 
     void OnTriggerEnter(Collider other)

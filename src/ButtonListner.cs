@@ -115,7 +115,7 @@ public class ButtonListner : MonoBehaviour {
         currentLevelButton = levelButtons[currentLevel];
 
         levelTitle.text = "Level " + (currentLevel + 1);
-        previewedlevel = (GameObject)Instantiate(levels[(gamedata.lastlevel)]);
+        previewedlevel = (GameObject)Instantiate(levels[gamedata.lastlevel]);
     }
 
     public void RetryLevel()
@@ -290,7 +290,7 @@ public class ButtonListner : MonoBehaviour {
 
     public void levelwin(int score)
     {
-        if ((currentLevel) == gamedata.lastlevel)
+        if (currentLevel == gamedata.lastlevel)
         {
             if (gamedata.lastlevel != lastLevelNum && gamedata.lastlevel < lastFreeLevelNum && !pro)
             {
@@ -511,14 +511,12 @@ public class ButtonListner : MonoBehaviour {
         levelButtonsImage = new Image[levelButtons.Length];
         for (int i = 0; i < levelButtons.Length;i++ )
         {
-            Image[] gg = levelButtons[i].GetComponentsInChildren<Image>(true);
-            levelButtonsImage[i] = gg[1];
-            int temp = gamedata.levelsHighScore[i];
-            levelButtonsImage[i].sprite = scoreLights[temp];
+            levelButtonsImage[i] = levelButtons[i].GetComponentsInChildren<Image>(true)[1];
+            levelButtonsImage[i].sprite = scoreLights[gamedata.levelsHighScore[i]];
         }
         StartCoroutine("menudisappear");
         levelSelectC.gameObject.SetActive(true);
-        levelpanelnum = (int)System.Math.Floor((double)(currentLevel / 6));
+        levelpanelnum = currentLevel / 6;
 
         for (int j = 0; j < levelpanelnum; j++)
             levelsmenus[j].anchoredPosition = new Vector2(-850, 47);

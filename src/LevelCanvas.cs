@@ -87,8 +87,7 @@ public class LevelCanvas : MonoBehaviour {
         // One pro item is taken away on every store initialization, before the balance checks
         // below read it.
         StoreInventory.TakeItem(soomlamy.Pro_LTVG.ItemId, 1);  
-        int tut = PlayerPrefs.GetInt("HasPlayed");
-        if (tut == 0)
+        if (PlayerPrefs.GetInt("HasPlayed") == 0)
         {
             ButtonListner.gamecontrol.tutorialB();
             PlayerPrefs.SetInt("HasPlayed",1);
@@ -354,8 +353,8 @@ public class LevelCanvas : MonoBehaviour {
 
 
         // The live level object is found by tag and destroyed, so a tagged object must exist here.
-        GameObject bb = GameObject.FindWithTag("Levels");
-        Destroy(bb.gameObject);
+        GameObject level = GameObject.FindWithTag("Levels");
+        Destroy(level.gameObject);
 
         Text hideShowtxt = HideShowB.transform.GetChild(0).GetComponent("Text") as Text;
         Time.timeScale = 0.00001f;
@@ -407,8 +406,8 @@ public class LevelCanvas : MonoBehaviour {
         retryB.interactable = false;
         menuB.interactable = false;
 
-        GameObject bb = GameObject.FindWithTag("Levels");
-        Destroy(bb.gameObject);
+        GameObject level = GameObject.FindWithTag("Levels");
+        Destroy(level.gameObject);
 
 		MainObjectiveStatus.gameObject.SetActive(true);
         MainObjectiveStatus.sprite = rightImage;
