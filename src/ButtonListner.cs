@@ -267,7 +267,7 @@ public class ButtonListner : MonoBehaviour {
 
     public void LoadNextLevel()
     {
-        if (currentLevel < 29 || pro)
+        if (currentLevel < lastFreeLevelNum || pro)
         {
             currentLevel++;
             Destroy(previewedlevel);
