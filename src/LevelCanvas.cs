@@ -32,7 +32,7 @@ public class LevelCanvas : MonoBehaviour {
     public Material[] sbs;//the background image that is placed in front of the camera
     private BannerView bannerView;//banner add
     private InterstitialAd interstitial;//full screen add
-    RectTransform s;//current level canvas position
+    RectTransform rect;//current level canvas position
     Coroutine slide;//the running MoveObject, stopped before the next one starts
 
     Vector3 camerapos;//orignal camera position can be changed
@@ -58,8 +58,8 @@ public class LevelCanvas : MonoBehaviour {
         // below.
         SoomlaStore.Initialize (new soomlamy()); //init the soomla static class
 
-        s = transform as RectTransform;//convert this trans from a transform to a rect trans
-        levelcpos = s.anchoredPosition;
+        rect = transform as RectTransform;//convert this trans from a transform to a rect trans
+        levelcpos = rect.anchoredPosition;
 
 
         // hideNextB is always taken from HideShowB here, so the value set in the inspector is
@@ -168,7 +168,7 @@ public class LevelCanvas : MonoBehaviour {
             i += Time.unscaledDeltaTime * rate;
             // Lerp starts from the current position with a growing i, so the motion eases out and
             // reaches endPos exactly once i hits 1.
-            s.anchoredPosition = Vector2.Lerp(s.anchoredPosition, endPos, i);
+            rect.anchoredPosition = Vector2.Lerp(rect.anchoredPosition, endPos, i);
             yield return null;
         }
     }

@@ -42,9 +42,9 @@ public class TextureCameraRotate : MonoBehaviour {
                 float dif = Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position);
                 // The change in pixels is divided by 200 overall: a 100 px spread moves 0.5 units
                 // forward.
-                float ff = (-startdif + dif) / 10;
+                float zoom = (-startdif + dif) / 10;
                 startdif = dif;
-                cam.transform.Translate(0, 0, ff/20);
+                cam.transform.Translate(0, 0, zoom/20);
 
             }
         }

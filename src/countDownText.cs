@@ -4,12 +4,12 @@ using System.Collections;
 
 //changes the count down text on the main canvas of the level
 public class countDownText : MonoBehaviour {
-    Text t;
+    Text countText;
     bool iswin;
     public Text tt;
 	// Use this for initialization
 	void OnEnable () {
-        t = 
+        countText = 
             this.gameObject.GetComponent("Text") as Text;
 
 	}
@@ -24,7 +24,7 @@ public class countDownText : MonoBehaviour {
         // The count shows num down to 1, changing each second, then stays on 1.
         for (int i = 0; i < num;i++ )
         {
-            t.text = "" + j;
+            countText.text = "" + j;
             yield return new WaitForSeconds(1);
             j--;
         }
