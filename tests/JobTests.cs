@@ -1,4 +1,4 @@
-// One test a job of shared/jobs.md, through the start's scene and the game's own code, then the rules
+// One test a job the game does, through the start's scene and the game's own code, then the rules
 // that the jobs rest on. The engine stand-in keeps static state, so the tests run one at a time.
 using System;
 using System.Diagnostics;
